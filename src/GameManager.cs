@@ -167,11 +167,11 @@ public class GameManager : Singleton<GameManager> {
 	}
 
 	/// <summary>
-	/// Unity passes true here when the application gains focus, so the game pauses on regaining
-	/// focus.
+	/// Unity passes false here when the application loses focus, so the game pauses when the
+	/// player leaves.
 	/// </summary>
-	void OnApplicationFocus(bool paused) {
-		if(paused) UIPauseMenuController.S.Pause();
+	void OnApplicationFocus(bool hasFocus) {
+		if(!hasFocus) UIPauseMenuController.S.Pause();
 	}
 
 	public void PreventInputAction(string action, bool prevent) {

@@ -40,7 +40,7 @@ public class ObstacleSpawner : MonoBehaviour {
 			// Re-rolls without yielding until a pick returns an instance.
 			do {
 				int rndIndex = Random.Range (0, SpawnList.Length);
-				clone = UsePooling ? PoolManager.S.GetPooledInstance<Obstacle> (SpawnList[rndIndex]) : SpawnList[rndIndex].Clone ();
+				clone = UsePooling ? PoolManager.S.GetPooledInstance<Obstacle> (SpawnList[rndIndex], addPoolData: true) : SpawnList[rndIndex].Clone ();
 			} while (clone == null);
 			Vector3 centerPos = _transform.position;
 			centerPos.x += GameManager.S.GetMoveRect (false).x;

@@ -277,7 +277,7 @@ public class ShipController : ShipReference {
         if (_tickDamage != 0)
         {
             Hp -= _tickDamage;
-            TimesHit += _tickDamage;
+            TimesHit++;
             _tickDamage = 0;
         }
         // These per-frame flags stop each pair from being pushed or pulled twice in one frame, so

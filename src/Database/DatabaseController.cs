@@ -15,8 +15,6 @@ namespace Database
     {
         #region Private Constants
 
-        private const string PHP_CONTROLLER = "http://game-db.example/db_php/DatabaseController.php";
-
         private const string DB_HOST   = "dbhost";
         private const string DB_NAME   = "dbname";
         private const string DB_USER   = "dbuser";
@@ -28,6 +26,8 @@ namespace Database
         #region Serialized Variables
 
         [Header("Login settings")]
+        [SerializeField]
+        private string _phpController = "http://game-db.example/db_php/DatabaseController.php";
         [SerializeField]
         private string _dbHost = "rdbms.strato.de";
         [SerializeField]
@@ -82,7 +82,7 @@ namespace Database
         {
             var form = Singleton<DatabaseController>.S.PrepareForm();
             form.AddField(QUERY, query);
-            var request = new WWW(PHP_CONTROLLER, form);
+            var request = new WWW(_phpController, form);
             yield return request;
             if (callback != null)
                 callback.Invoke(request.text);

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+public class UISelectionElement : MonoBehaviour
+{
+    [Serializable]
+    public struct Description
+    {
+        public string Label;
+        public string Value;
+        public Color ValueColor;
+    }
+}
