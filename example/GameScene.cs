@@ -48,8 +48,12 @@ public static class GameScene
         root.SetActive(false);
         var r = root.transform;
 
-        var camera = Add<Camera>("Main Camera", r);
-        camera.transform.position = new Vector3(0, 0, -10);
+        // The Shaker moves its object in local x/y with z 0, so the camera sits in a rig that holds z.
+        var rig = new GameObject("CameraRig").transform;
+        rig.SetParent(r);
+        rig.position = new Vector3(0, 0, -10);
+        var camera = Add<Camera>("Main Camera", rig);
+        camera.transform.localPosition = Vector3.zero;
         var shaker = camera.gameObject.AddComponent<Shaker>();
         shaker.ShakeSpeed = 30;
         shaker.UseUnscaledTime = true;

@@ -43,7 +43,7 @@ public class StartSequence : Singleton<StartSequence> {
     {
         // The label is rounded up, so 4.2 seconds left reads as 5 and the final moment reads as 1
         // before GO!.
-        CountdownLabel.text = Mathf.CeilToInt(timeLeft).ToString();
+        CountdownLabel.text = Mathf.Max(1, Mathf.CeilToInt(timeLeft)).ToString();
     }
 
     void PostCountdown()

@@ -44,11 +44,11 @@ namespace Database.Operators {
 		}
 
 		/// <summary>
-		/// Each value is single-quoted with embedded quotes doubled, and null becomes ''. An empty
-		/// values array makes Aggregate throw InvalidOperationException.
+		/// Each value is single-quoted with embedded backslashes and quotes doubled, as Insert does,
+		/// and null becomes ''. An empty values array makes Aggregate throw InvalidOperationException.
 		/// </summary>
 		public static WhereOperator In(string field, bool not = false, params string[] values) {
-			var quoted = values.Select(v => string.Format("'{0}'", (v ?? string.Empty).Replace("'", "''")));
+			var quoted = values.Select(v => string.Format("'{0}'", (v ?? string.Empty).Replace("\\", "\\\\").Replace("'", "''")));
 			var valueArr = quoted.Aggregate((a, b) => string.Format("{0}, {1}", a, b));
 
 			return new WhereOperator() { _operator = string.Format("{2} `{0}` IN ({1})", field, valueArr, not ? "NOT" : string.Empty) };
