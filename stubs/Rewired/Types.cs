@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Rewired
 {
-    public enum ControllerType { Keyboard, Mouse, Joystick, Custom }
+    public enum ControllerType { Keyboard, Joystick }
     public enum InputActionType { Axis, Button }
     public enum ControllerElementType { Axis, Button }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         /// <summary>The world-space axis-aligned box around the collider.</summary>
         public Bounds bounds

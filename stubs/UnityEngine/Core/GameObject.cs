@@ -43,7 +43,6 @@ namespace UnityEngine
         public bool CompareTag(string tag) => this.tag == tag;
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

@@ -35,13 +35,9 @@ namespace UnityEngine
         public static string persistentDataPath => EngineHost.PersistentDataPath;
     }
 
-    /// <summary>Writes to stderr; errors and exceptions also go into EngineHost.Errors.</summary>
+    /// <summary>Writes to stderr; errors also go into EngineHost.Errors.</summary>
     public static class Debug
     {
-        public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + message);
-        public static void LogException(Exception exception) => Scene.Report(exception);
-
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);

@@ -20,9 +20,6 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> persistent = new List<Delegate>();
         internal readonly List<Delegate> runtime = new List<Delegate>();
 
-        /// <summary>Removes the runtime listeners only.</summary>
-        public void RemoveAllListeners() => runtime.Clear();
-
         internal void Call(Action<Delegate> invoke)
         {
             foreach (var call in persistent.Concat(runtime).ToArray())
@@ -43,15 +40,12 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void Invoke(T0 arg0) => Call(call => { if (call is UnityAction<T0> action) action(arg0); else ((UnityAction)call)(); });
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => runtime.Remove(call);
         public void Invoke(T0 arg0, T1 arg1) => Call(call => { if (call is UnityAction<T0, T1> action) action(arg0, arg1); else ((UnityAction)call)(); });
     }
 }

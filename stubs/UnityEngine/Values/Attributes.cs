@@ -41,5 +41,5 @@ namespace UnityEngine
     public class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; } }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public class CreateAssetMenuAttribute : Attribute { public string menuName { get; set; } public string fileName { get; set; } }
+    public class CreateAssetMenuAttribute : Attribute { }
 }

@@ -34,11 +34,8 @@ namespace UnityEngine
             catch (Exception e) { return ("", e is TaskCanceledException ? "Request timeout" : e.Message); }
         }
 
-        public bool isDone => _request.IsCompleted;
         /// <summary>The answer's body (waits for it); empty on failure.</summary>
         public string text => _request.Result.text;
-        /// <summary>Null on success, else what went wrong (waits for the answer).</summary>
-        public string error => _request.Result.error;
         public override bool keepWaiting { get { _request.Wait(); return false; } }
     }
 }
