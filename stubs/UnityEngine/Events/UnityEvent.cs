@@ -7,7 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>
     /// Persistent listeners (set as in the inspector, through UnityEventTools) are copied by
@@ -46,6 +45,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void Invoke(T0 arg0, T1 arg1) => Call(call => { if (call is UnityAction<T0, T1> action) action(arg0, arg1); else ((UnityAction)call)(); });
+        /// <summary>Its only listeners are no-parameter ones (AddVoidPersistentListener).</summary>
+        public void Invoke(T0 arg0, T1 arg1) => Call(call => ((UnityAction)call)());
     }
 }
