@@ -133,7 +133,9 @@ public static class GameScene
         game.Overlay.transform.SetParent(play);
         game.Overlay.SetActive(false);
         game.GamestateLabel = Label("GameState", play, "");
-        game.GamestateLabel.gameObject.AddComponent<RotateShaker>().ShakeOffset = new Vector3(0, 0, 5);
+        var bannerShaker = game.GamestateLabel.gameObject.AddComponent<RotateShaker>();
+        bannerShaker.ShakeOffset = new Vector3(0, 0, 5);
+        bannerShaker.Active = true;
         UnityEventTools.AddVoidPersistentListener(game.OnLose, lose.Initiate);
         game.Events = new[] { new GameManager.InputEvent { ActionName = "Cancel", Event = new StringEvent() } };
         UnityEventTools.AddVoidPersistentListener(game.Events[0].Event, pause.Resume);

@@ -82,7 +82,7 @@ public class JobTests : Checked
     [Fact]
     public void Job04_ObstaclesAndScore()
     {
-        Round(() => Random.InitState(1), spawning: true);
+        Round(() => Random.InitState(3), spawning: true);
         Step();
         GM.Spawner.IsActive = false;
         var rock = Object.FindObjectsOfType<Obstacle>().Single();
@@ -272,6 +272,8 @@ public class JobTests : Checked
         Assert.Equal(45, mine.transform.eulerAngles.z, 1);
         Assert.Equal(-0.3, Ship(0).GetComponent<AudioSource>().panStereo, 0.01);
         Assert.False(Object.FindObjectsOfType<DisableWithOnlineHighscore>(true).Single().gameObject.activeSelf);
+        var tilts = Enumerable.Range(0, 10).Select(_ => { Step(); var z = Label("GameState").transform.localEulerAngles.z; return z > 180 ? z - 360 : z; }).ToArray();
+        Assert.True(tilts.Distinct().Count() > 1 && tilts.All(tilt => tilt != 0 && System.Math.Abs(tilt) <= 5), string.Join(", ", tilts));
     }
 
     [Fact]
