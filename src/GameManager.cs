@@ -144,9 +144,9 @@ public class GameManager : Singleton<GameManager> {
 
 			ship.CreateTurrets(Settings.Turrets[i]);
 
-			// The alt colour goes only to odd-indexed ships whose display name matches another
-			// ship's name.
-			var setAlt = UseAltColors && i % 2 == 1 && _ships.Count(s => s.DisplayName == ship.DisplayName) > 1;
+			// The alt colour goes only to odd-indexed ships whose display name matches the name of a
+			// ship built before it.
+			var setAlt = UseAltColors && i % 2 == 1 && _ships.Count(s => s != null && s.DisplayName == ship.DisplayName) > 1;
 			ship.SetColor(setAlt);
 
 			ship.transform.SetParent(ShipContainer);

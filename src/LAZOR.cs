@@ -31,6 +31,7 @@ public class LAZOR : MonoBehaviour
     private AudioSource _audioSource;
     private ShipController _shipA;
     private ShipController _shipB;
+    private Color? _blinkColor;
 
     public BoxCollider2D Collider { get; private set; }
 
@@ -123,7 +124,10 @@ public class LAZOR : MonoBehaviour
     private IEnumerator Blinker()
     {
         float startTime = TimeManager.GetTime();
-        Color col = BlinkSprite.color;
+        // A hit that restarts the blink keeps the colour saved by the first one.
+        if (_blinkColor == null)
+            _blinkColor = BlinkSprite.color;
+        Color col = _blinkColor.Value;
 
         while (TimeManager.GetTime() < startTime + HitInvulnerability)
         {
@@ -133,6 +137,7 @@ public class LAZOR : MonoBehaviour
 
         // Restores the colour captured at the start, since the loop overwrote its alpha.
         BlinkSprite.color = col;
+        _blinkColor = null;
         SetEnabled(true);
     }
 

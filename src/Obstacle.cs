@@ -126,11 +126,11 @@ public class Obstacle : MonoBehaviour
         if (hitter == null)
             return;
 
-        // An empty DmgTags lets every hitter through to the lookup below, which needs at least one
-        // entry.
+        // An empty DmgTags lets every hitter through to the lookup below, which then finds no entry
+        // and deals no damage.
         if (DmgTags.Length != 0 && !DmgTags.Any(dt => hitter.CompareTag(dt.Tag))) return;
         // With several entries matching the tag, only the first one counts.
-        var dt = DmgTags.First(d => hitter.CompareTag(d.Tag));
+        var dt = DmgTags.FirstOrDefault(d => hitter.CompareTag(d.Tag));
 
         // Hp is never clamped, so it can go below zero and OnHpChanged then reports the negative
         // value.

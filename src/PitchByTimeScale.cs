@@ -15,6 +15,12 @@ public class PitchByTimeScale : MonoBehaviour
         Singleton<TimeManager>.S.OnTimeScaleChanged.AddListener(SetNewPitch);
     }
 
+    void OnDestroy()
+    {
+        if (Singleton<TimeManager>.S != null)
+            Singleton<TimeManager>.S.OnTimeScaleChanged.RemoveListener(SetNewPitch);
+    }
+
     void SetNewPitch(float value)
     {
         if (enabled)

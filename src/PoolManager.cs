@@ -65,7 +65,8 @@ public class PoolManager : Singleton<PoolManager> {
 	public GameObject GetPooledInstanceGO(GameObject original, int defaultCapacity = 1, bool expandable = true, bool setActive = true, bool addPoolData = false, Transform container = null){
 		// Pools by the original's Transform, so this shares a pool with GetPooledInstance called
 		// on that same Transform.
-		return GetPooledInstance(original.transform, defaultCapacity, expandable, setActive, addPoolData, container).gameObject;
+		var instance = GetPooledInstance(original.transform, defaultCapacity, expandable, setActive, addPoolData, container);
+		return instance == null ? null : instance.gameObject;
 	}
 	
 	/// <summary>
@@ -87,8 +88,9 @@ public class PoolManager : Singleton<PoolManager> {
 			pool.Create(defaultCapacity);
 		}
 		
-		//get instance from pool
-		GameObject instance = pool.GetInstance().gameObject;
+		//get instance from pool, none when a pool that can't grow is all in use
+		GameObject instance = pool.GetInstance();
+		if(instance == null) return null;
 		
 		//handle spawns
 		if(setActive) instance.SetActive(true);

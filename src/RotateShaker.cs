@@ -23,6 +23,8 @@ public class RotateShaker : MonoBehaviour
     void Awake()
     {
         _transform = GetComponent<Transform>();
+        // SetActive returns early when Active is already set, so the rest rotation is stored here.
+        _localRot = _transform.localEulerAngles;
         this.SetActive(Active);
     }
 

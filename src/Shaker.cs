@@ -26,6 +26,8 @@ public class Shaker : MonoBehaviour
     void Awake()
     {
         _transform = GetComponent<Transform>();
+        // The rest position is also stored when the shaker starts inactive, for OnDisable.
+        _localPos = _transform.localPosition;
         this.SetActive(Active, true);
     }
 

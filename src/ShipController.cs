@@ -65,6 +65,7 @@ public class ShipController : ShipReference {
     bool _isPulled;
     int _tickDamage;
     HashSet<int> _pushedIDs = new HashSet<int>();
+    Color[][] _blinkColors;
 
     /// <summary>
     /// The link id of the ship linked to this ship.
@@ -188,8 +189,11 @@ public class ShipController : ShipReference {
         _colliderSize = _collider.bounds.size;
         _audioSource = GetComponent<AudioSource>();
         // Sets the heal countdown before Start resets Score to 0, so the first heal needs a full
-        // PointsForHp.
-        PointsTillHp = PointsForHp;
+        // PointsForHp. A PointsForHp of zero or less leaves it untouched, as Score does.
+        if (PointsForHp > 0)
+        {
+            PointsTillHp = PointsForHp;
+        }
     }
 
     void Start()
@@ -468,7 +472,7 @@ public class ShipController : ShipReference {
         if (!GameManager.EnableVibration) { return; }
 
         var joystick = Input.controllers.GetController<Joystick>(0);
-        if (!joystick.supportsVibration) { return; }
+        if (joystick == null || !joystick.supportsVibration) { return; }
 
         // The ship's x offset from the camera is scaled into 0..2. At 0 the left motor is full, at
         // 1 both are half, and at 2 the right motor is full.
@@ -486,8 +490,8 @@ public class ShipController : ShipReference {
     {
         float startTime = TimeManager.GetTime();
         // The original sprite colors are saved first, so only alpha follows the curve and full
-        // colors come back at the end.
-        Color[][] col = Turrets.Select(turret => turret.BlinkSprites.Select(bs => bs.color).ToArray()).ToArray();
+        // colors come back at the end. A hit that restarts the blink keeps the saved ones.
+        Color[][] col = _blinkColors = _blinkColors ?? Turrets.Select(turret => turret.BlinkSprites.Select(bs => bs.color).ToArray()).ToArray();
         while (TimeManager.GetTime() < startTime + HitInvulnerability)
         {
             for (int i = 0; i < Turrets.Length; i++)
@@ -508,6 +512,7 @@ public class ShipController : ShipReference {
                 t.BlinkSprites[u].color = col[i][u];
             }
         }
+        _blinkColors = null;
 
         // The collider and turrets are turned back on only once invulnerability ends;
         // SetEnabled(false) in GetHit turned them off.

@@ -136,7 +136,7 @@ public class StateManager : Singleton<StateManager> {
             case State.Menu: return MenuStateElements;
             case State.Play: return PlayStateElements;
             case State.GameOver: return GameOverStateElements;
-            default: return null;
+            default: return new GameObject[0];
         }
     }
 
@@ -206,9 +206,9 @@ public class StateManager : Singleton<StateManager> {
     IEnumerator DoTransitionClose()
     {
         InTransition = true;
-        // Closing starts from the animator's current value, so a close that interrupted an open
-        // goes on from where that open stopped.
-        float time = Transition.GetFloat(TransitionParameter);
+        // Closing starts from the animator's current value, scaled from 0..1 to TransitionTime, so
+        // a close that interrupted an open goes on from where that open stopped.
+        float time = Transition.GetFloat(TransitionParameter) * TransitionTime;
         while (time < TransitionTime)
         {
             time += TimeManager.GetDeltaTime(UseUnscaledTime);

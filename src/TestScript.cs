@@ -34,6 +34,11 @@ public class TestScript : MonoBehaviour {
         ReInput.ControllerConnectedEvent += OnConnect;
         ReInput.ControllerPreDisconnectEvent += OnDisconnect;
     }
+
+    void OnDestroy(){
+        ReInput.ControllerConnectedEvent -= OnConnect;
+        ReInput.ControllerPreDisconnectEvent -= OnDisconnect;
+    }
 	// Update is called once per frame
 	void Update () {
         GetInput();
@@ -76,8 +81,7 @@ public class TestScript : MonoBehaviour {
         GUILayout.Label(_str);
         GUILayout.Space(16f);
 
-        // Aggregate without a seed throws if the player has no controllers.
-        GUILayout.Label(_player.controllers.Controllers.Select((c) => c.name).Aggregate((a, b) => a + ", " + b));//list of available controller names
+        GUILayout.Label(string.Join(", ", _player.controllers.Controllers.Select((c) => c.name)));//list of available controller names
 
         Joystick stick = ReInput.controllers.Joysticks.FirstOrDefault();
 

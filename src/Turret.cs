@@ -76,7 +76,8 @@ public class Turret : MonoBehaviour {
 
     void LateUpdate()
     {
-        if (!GameManager.S.GameplayEnabled) { return; }
+        // A turret without a ship is destroyed at the end of its first frame.
+        if (!GameManager.S.GameplayEnabled || Ship == null) { return; }
 
         // Turrets fire only while the tether collider is on, or when the ship has no tether.
         if (Ship.LAZOR == null || Ship.LAZOR.Collider.enabled)

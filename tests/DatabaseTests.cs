@@ -64,17 +64,19 @@ public class DatabaseTests : Checked
         var load = db.Load(null, "g001-16", new[] { "name", "score" },
             new MultiWhereOperator(WhereOperator.In("name", false, "ann", "bob", "cy"), WhereOperator.Between("score", "6", "9")),
             new MultiOrderOperator(OrderOperator.Desc("score"), OrderOperator.Asc("name")), new LimitOperator(1), new OffsetOperator(1));
-        Assert.Equal("SELECT `name`, `score` FROM `g001-16` WHERE  `name` IN ('ann', 'bob', 'cy') AND  `score` BETWEEN 6 AND 9"
+        Assert.Equal("SELECT `name`, `score` FROM `g001-16` WHERE  `name` IN ('ann', 'bob', 'cy') AND  `score` BETWEEN '6' AND '9'"
             + " ORDER BY `score` DESC, `name` ASC LIMIT 1 OFFSET 1", load.query);
         Assert.Equal("cy 7", DatabaseController.ParseLoadData(Run(load)).Select(r => r["name"] + " " + r["score"]).Single());
-        var like = db.Load(null, "g001-16", WhereOperator.Like("name", "'%e%'", true), OrderOperator.Desc("score"));
+        var like = db.Load(null, "g001-16", WhereOperator.Like("name", "%e%", true), OrderOperator.Desc("score"));
         Assert.Equal("SELECT * FROM `g001-16` WHERE NOT `name` LIKE '%e%' ORDER BY `score` DESC", like.query);
         Assert.Equal(new[] { "bob", "cy", "ann" }, DatabaseController.ParseLoadData(Run(like)).Select(r => r["name"]));
-        Assert.Equal("WHERE  `score` >= @8", WhereOperator.Value("score", "8", WhereType.GreaterThanOrEqual).ToString());
+        var atLeast = db.Load(null, "g001-16", WhereOperator.Value("score", "8", WhereType.GreaterThanOrEqual), OrderOperator.Asc("name"));
+        Assert.Equal("SELECT * FROM `g001-16` WHERE  `score` >= '8' ORDER BY `name` ASC", atLeast.query);
+        Assert.Equal(new[] { "bob", "dee" }, DatabaseController.ParseLoadData(Run(atLeast)).Select(r => r["name"]));
     }
 
     [Fact]
-    public void InsertEscapesAndInQuotesSoQuotesAndBackslashesRoundTrip()
+    public void InsertAndWhereQuoteSoQuotesAndBackslashesRoundTrip()
     {
         Scene(pad: false);
         Truncate();
@@ -85,6 +87,8 @@ public class DatabaseTests : Checked
         var find = DatabaseController.S.Load(null, "g001-16", WhereOperator.In("name", false, name, null));
         Assert.Equal(@"SELECT * FROM `g001-16` WHERE  `name` IN ('O''Brien \\ x\\y', '')", find.query);
         Assert.Equal(name, DatabaseController.ParseLoadData(Run(find)).Single()["name"]);
+        var like = DatabaseController.S.Load(null, "g001-16", WhereOperator.Like("name", "O'B%"));
+        Assert.Equal(name, DatabaseController.ParseLoadData(Run(like)).Single()["name"]);
     }
 
     [Fact]
@@ -110,10 +114,10 @@ public class DatabaseTests : Checked
     }
 
     [Fact]
-    public void AnUnreachableServerGivesAnEmptyHighscoreList()
+    public void AFailedRequestReachesNoCallback()
     {
         Scene(pad: false);
         EngineHost.SetField(DatabaseController.S, "_phpController", "http://127.0.0.1:9/DatabaseController.php");
-        Assert.Empty(Highscores());
+        Assert.Null(Run(DatabaseController.S.Load(null, "g001-16")));
     }
 }

@@ -117,13 +117,20 @@ public class JobTests : Checked
         Assert.Equal(0.8, Pad.vibrationLeftMotor, 0.01);
         Assert.Equal(0.2, Pad.vibrationRightMotor, 0.01);
         Assert.True(Ship(1).LAZOR.Collider.enabled);
+        var beam = Ship(1).LAZOR.BlinkSprite.color;
         Spawn(Rock, 0, -2.3f);
+        Spawn(Mine, 0.5f, -2.3f);
         Step();
         Assert.False(Ship(1).LAZOR.Collider.enabled);
         Seconds(2.1f);
         Assert.True(ship.GetComponent<CircleCollider2D>().enabled && ship.Turrets[0].enabled && Ship(1).LAZOR.Collider.enabled);
+        Assert.Equal(beam, Ship(1).LAZOR.BlinkSprite.color);
         Assert.Equal(0, Pad.vibrationLeftMotor);
         Assert.Equal(new Vector3(0, 0, -10), GM.MainCam.transform.position);
+        ReInput.controllers.Disconnect(Pad);
+        Spawn(Rock, -3, -1.6f);
+        Step();
+        Assert.Equal(6, ship.Hp);
     }
 
     [Fact]

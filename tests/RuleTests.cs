@@ -25,6 +25,11 @@ public class ShipRules : Checked
         ship.Hp = 5;
         ship.TargetKilled(9, null);
         Assert.Equal(5, ship.Hp);
+        UIMainMenuController.S.Ships[0].PointsForHp = 0;
+        var noHeal = Utils.Clone(UIMainMenuController.S.Ships[0]);
+        noHeal.Hp = 5;
+        noHeal.TargetKilled(25, null);
+        Assert.Equal(5, noHeal.Hp);
     }
 
     [Fact]
@@ -51,6 +56,7 @@ public class ShipRules : Checked
     {
         Round();
         GameManager.EnableVibration = false;
+        var colour = Ship(0).Turrets[0].Sprite.color;
         Spawn(Rock, -3, -1.6f);
         Spawn(Mine, -2.6f, -1.7f);
         Step();
@@ -61,6 +67,7 @@ public class ShipRules : Checked
         Assert.True(rock.gameObject.activeSelf && Ship(0).Hp == 8);
         rock.gameObject.SetActive(false);
         Seconds(2);
+        Assert.Equal(colour, Ship(0).Turrets[0].Sprite.color);
         Spawn(Rock, -3, -1.6f);
         Step();
         Assert.Equal(new[] { 6, 2 }, new[] { Ship(0).Hp, Ship(0).TimesHit });
@@ -204,6 +211,11 @@ public class ObstacleRules : Checked
         rock.GetHit(hitter);
         Assert.Equal(new[] { 0, 3, 1 }, new[] { Ship(0).Score, Ship(1).Score, Ship(1).TypeKillCounter[Rock.GetInstanceID()] });
         Assert.Equal(2, Texts().Count(t => t == "+3"));
+        var bare = Spawn(Rock, 50, 0);
+        bare.DmgTags = new Obstacle.DamageTag[0];
+        var hp = bare.Hp;
+        bare.GetHit(hitter);
+        Assert.Equal(hp, bare.Hp);
     }
 }
 
@@ -233,7 +245,7 @@ public class GameManagerRules : Checked
     }
 
     [Fact]
-    public void LazorsArePairedAndAnOddLastShipGetsNone()
+    public void LazorsArePairedAnOddLastShipGetsNoneAndOddTwinsTheAltColour()
     {
         Scene(pad: false);
         var gm = GM;
@@ -243,13 +255,13 @@ public class GameManagerRules : Checked
         for (int i = 0; i < 5; i++)
         {
             settings.Ships[i] = menu.Ships[0];
-            settings.Names[i] = "S" + i;
+            settings.Names[i] = "S" + i / 2;
             settings.Turrets[i] = new[] { menu.Turrets[0] };
         }
         settings.LAZOR = menu.LAZOR;
         gm.ShipUIDisplays = Enumerable.Repeat(gm.ShipUIDisplays[0], 5).ToArray();
-        gm.UseAltColors = false;
         gm.SetupGame(settings);
+        Assert.Equal(new[] { false, true, false, true, false }, Enumerable.Range(0, 5).Select(i => Ship(i).ShipSprite.color == Ship(i).AltColor));
         Assert.Same(Ship(0).LAZOR, Ship(1).LAZOR);
         Assert.Same(Ship(2).LAZOR, Ship(3).LAZOR);
         Assert.NotSame(Ship(0).LAZOR, Ship(2).LAZOR);
@@ -316,6 +328,27 @@ public class StateManagerRules : Checked
         Assert.True(Shown("Title"));
         Assert.Equal(new[] { "play", "now" }, ran);
     }
+
+    [Fact]
+    public void ACloseGoesOnFromAnInterruptedOpenAndAStartWithNoStateCanTransition()
+    {
+        Scene(pad: false);
+        Seconds(1.1f);
+        var sm = StateManager.S;
+        sm.TransitionTime = 2;
+        sm.SetGameOverState();
+        Seconds(3);
+        var half = sm.Transition.GetFloat("Amount");
+        sm.SetMenuState();
+        Step();
+        Assert.Equal(half + 2 / 120f, sm.Transition.GetFloat("Amount"), 0.005);
+        GameScene.Build();
+        StateManager.S.StartState = StateManager.State.None;
+        Seconds(1.1f);
+        StateManager.S.SetMenuState();
+        Seconds(2.1f);
+        Assert.True(Shown("Title"));
+    }
 }
 
 public class PoolRules : Checked
@@ -366,6 +399,8 @@ public class PoolRules : Checked
         var go = pm.GetPooledInstanceGO(hit.gameObject);
         go.SetActive(false);
         Assert.Same(go.transform, pm.GetPooledInstance(hit));
+        pm.GetPooledInstanceGO(Mine.gameObject, 1, false);
+        Assert.Null(pm.GetPooledInstanceGO(Mine.gameObject, 1, false));
     }
 }
 
@@ -429,6 +464,25 @@ public class SceneEffectRules : Checked
         GM.EnableScreenShake = false;
         GM.ShakeCamera(0.3f);
         Assert.False(shaker.Active);
+    }
+
+    [Fact]
+    public void ShakersKeepTheRestPoseTheyStartIn()
+    {
+        Scene(pad: false);
+        var rest = new GameObject("Rest");
+        rest.transform.localPosition = new Vector3(2, 3, 0);
+        rest.transform.localEulerAngles = new Vector3(0, 0, 30);
+        rest.SetActive(false);
+        rest.AddComponent<Shaker>();
+        var tilt = rest.AddComponent<RotateShaker>();
+        tilt.Active = true;
+        tilt.ShakeOffset = new Vector3(0, 0, 5);
+        rest.SetActive(true);
+        Step();
+        Assert.InRange(rest.transform.localEulerAngles.z, 25, 35);
+        rest.SetActive(false);
+        Assert.Equal(new Vector2(2, 3), (Vector2)rest.transform.localPosition);
     }
 }
 

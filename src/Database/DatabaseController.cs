@@ -77,14 +77,14 @@ namespace Database
         /// </summary>
         /// <returns>-</returns>
         /// <param name="query">The query to the database</param>
-        /// <param name="callback">The callback applied to the returned data</param>
+        /// <param name="callback">The callback applied to the returned data; not called when the request fails</param>
         private IEnumerator Execute(string query, QueryCallback callback)
         {
             var form = Singleton<DatabaseController>.S.PrepareForm();
             form.AddField(QUERY, query);
             var request = new WWW(_phpController, form);
             yield return request;
-            if (callback != null)
+            if (callback != null && string.IsNullOrEmpty(request.error))
                 callback.Invoke(request.text);
         }
 

@@ -32,26 +32,34 @@ namespace Database.Operators {
 					break;
 			}
 
-			return new WhereOperator() { _operator = string.Format("{3} `{0}` {2} @{1}", field, value, typeStr, not ? "NOT" : string.Empty) };
+			return new WhereOperator() { _operator = string.Format("{3} `{0}` {2} {1}", field, Quote(value), typeStr, not ? "NOT" : string.Empty) };
 		}
 
 		public static WhereOperator Between(string field,  string valueA, string valueB, bool not = false) {
-			return new WhereOperator() { _operator = string.Format("{3} `{0}` BETWEEN {1} AND {2}", field, valueA, valueB, not ? "NOT" : string.Empty) };
+			return new WhereOperator() { _operator = string.Format("{3} `{0}` BETWEEN {1} AND {2}", field, Quote(valueA), Quote(valueB), not ? "NOT" : string.Empty) };
 		}
 
 		public static WhereOperator Like(string field, string pattern, bool not = false) {
-			return new WhereOperator() { _operator = string.Format("{2} `{0}` LIKE {1}", field, pattern, not ? "NOT" : string.Empty) };
+			return new WhereOperator() { _operator = string.Format("{2} `{0}` LIKE {1}", field, Quote(pattern), not ? "NOT" : string.Empty) };
 		}
 
 		/// <summary>
-		/// Each value is single-quoted with embedded backslashes and quotes doubled, as Insert does,
-		/// and null becomes ''. An empty values array makes Aggregate throw InvalidOperationException.
+		/// Each value is quoted as Quote does. An empty values array makes Aggregate throw
+		/// InvalidOperationException.
 		/// </summary>
 		public static WhereOperator In(string field, bool not = false, params string[] values) {
-			var quoted = values.Select(v => string.Format("'{0}'", (v ?? string.Empty).Replace("\\", "\\\\").Replace("'", "''")));
+			var quoted = values.Select(Quote);
 			var valueArr = quoted.Aggregate((a, b) => string.Format("{0}, {1}", a, b));
 
 			return new WhereOperator() { _operator = string.Format("{2} `{0}` IN ({1})", field, valueArr, not ? "NOT" : string.Empty) };
+		}
+
+		/// <summary>
+		/// Single-quotes a value with embedded backslashes and quotes doubled, as Insert does; null
+		/// becomes ''.
+		/// </summary>
+		static string Quote(string value) {
+			return string.Format("'{0}'", (value ?? string.Empty).Replace("\\", "\\\\").Replace("'", "''"));
 		}
 
 		/// <summary>

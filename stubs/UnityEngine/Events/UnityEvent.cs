@@ -39,6 +39,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtime.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void Invoke(T0 arg0) => Call(call => { if (call is UnityAction<T0> action) action(arg0); else ((UnityAction)call)(); });
     }
 

@@ -36,6 +36,8 @@ namespace UnityEngine
 
         /// <summary>The answer's body (waits for it); empty on failure.</summary>
         public string text => _request.Result.text;
+        /// <summary>Why the request failed (waits for it); null on success.</summary>
+        public string error => _request.Result.error;
         public override bool keepWaiting { get { _request.Wait(); return false; } }
     }
 }
