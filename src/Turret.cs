@@ -132,12 +132,12 @@ public class Turret : MonoBehaviour {
 
     IEnumerator ShotWait()
     {
-        FireBarels();
+        FireBarrels();
         yield return PoolManager.S.WFS(ShootInterval);
         _canShoot = true;
     }
     
-    void FireBarels()
+    void FireBarrels()
     {
         // Unlimited clips never use up bullets or reload.
         if (ClipSize > 0)
