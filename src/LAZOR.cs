@@ -85,8 +85,8 @@ public class LAZOR : MonoBehaviour
 
         // A MaxLength of zero or less falls back to MAX_FAT. The min and max keep the clamp range
         // ordered even when MinDist exceeds the length.
-        var minValue = (Mathf.Min(MinDist, MaxLength <= 0f ? MAX_FAT : MaxLength));
-        var maxValue = (Mathf.Max(MinDist, MaxLength <= 0f ? MAX_FAT : MaxLength));
+        var minValue = Mathf.Min(MinDist, MaxLength <= 0f ? MAX_FAT : MaxLength);
+        var maxValue = Mathf.Max(MinDist, MaxLength <= 0f ? MAX_FAT : MaxLength);
         // Thickness falls as distance grows: with MinDist 1, MaxLength 5 and FatnessFactor 2, a
         // distance of 1 gives fat 2 and a distance of 4 gives 0.5. The 0.01 floor prevents
         // division by zero.

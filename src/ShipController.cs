@@ -378,8 +378,7 @@ public class ShipController : ShipReference {
         // A MaxLength of zero or less turns the tether off. _isPulled keeps the partner from
         // applying the pull a second time in the same frame.
         if (_isPulled || LAZOR.MaxLength <= 0) { return; }
-        var otherShipID = ShipId + (ShipId % 2 == 0 ? 1 : -1);
-        var otherShip = GameManager.S.GetShip(otherShipID);
+        var otherShip = GameManager.S.GetShip(LinkedShipId);
         var offset = _transform.position - otherShip._transform.position;
 
         float maxSqLength = LAZOR.MaxLength * LAZOR.MaxLength;

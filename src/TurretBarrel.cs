@@ -20,7 +20,7 @@ public class TurretBarrel : MonoBehaviour {
 	public void Shoot() {
 		Bullet bullet = UsePooling ? Singleton<PoolManager>.S.GetPooledInstance<Bullet>(BulletType.BulletPrefab) : BulletType.BulletPrefab.Clone();
 		bullet.transform.position = _transform.position;
-		bullet.GetComponent<Bullet>().Fire(this, transform.eulerAngles.z);
+		bullet.Fire(this, transform.eulerAngles.z);
 
 		// Zero or negative Recoil skips both the kick and its slide back.
 		if(Recoil > 0) {
