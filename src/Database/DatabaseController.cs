@@ -208,7 +208,7 @@ namespace Database
         /// <summary>
         /// Escapes a single quoted string value.
         /// </summary>
-        private static string EscapeValue(string value)
+        internal static string EscapeValue(string value)
         {
             return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }

@@ -55,11 +55,10 @@ namespace Database.Operators {
 		}
 
 		/// <summary>
-		/// Single-quotes a value with embedded backslashes and quotes doubled, as Insert does; null
-		/// becomes ''.
+		/// Single-quotes a value escaped as Insert escapes its values; null becomes ''.
 		/// </summary>
 		static string Quote(string value) {
-			return string.Format("'{0}'", (value ?? string.Empty).Replace("\\", "\\\\").Replace("'", "''"));
+			return string.Format("'{0}'", DatabaseController.EscapeValue(value ?? string.Empty));
 		}
 
 		/// <summary>
